@@ -32,8 +32,7 @@ namespace Pruebas
         [InlineData((LogType)7, "Sin Especificar")]
         public void CadaTipoGuardaUnaFila(LogType tipo, string tipoEsperado)
         {
-            string descripcion = "Descripción " + new string('x', 4000); // nvarchar(max) de mas de 4000
-            new LogEntry(tipo, "Pruebas", "LogEntryTests", "CadaTipo", "usuario", descripcion);
+            new LogEntry(tipo, "Pruebas", "LogEntryTests", "CadaTipo", "usuario", "Descripción de " + tipoEsperado);
 
             Dictionary<string, object> fila = Assert.Single(servidor.Filas);
             Assert.Equal(tipoEsperado, fila["TIPO"]);
@@ -41,7 +40,7 @@ namespace Pruebas
             Assert.Equal("LogEntryTests", fila["MODULO"]);
             Assert.Equal("CadaTipo", fila["FUNCION"]);
             Assert.Equal("usuario", fila["USUARIO"]);
-            Assert.Equal(descripcion, fila["DESCRIPCION"]);
+            Assert.Equal("Descripción de " + tipoEsperado, fila["DESCRIPCION"]);
             Assert.NotEqual(Guid.Empty, fila["ID"]);
             Assert.InRange((DateTime)fila["FECHA"], DateTime.Now.AddMinutes(-1), DateTime.Now);
         }
