@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Ralsara.Criptography;
 using Xunit;
@@ -25,6 +26,17 @@ namespace Pruebas
             Criptography.crearXMLclaves(archivo, "llave");
             string cifrado = Criptography.Cifrar("Año, acción y pingüino", archivo);
             Assert.Equal("Año, acción y pingüino", Criptography.Descifrar(cifrado, archivo));
+        }
+
+        [Fact]
+        public void CifrarYDescifrarUnTextoLargoDevuelveElTexto()
+        {
+            // mas largo que lo que RSA cifra de una vez (117 bytes con clave de 1024 bits)
+            string largo = string.Concat(Enumerable.Repeat("Año, acción y pingüino. ", 20));
+            string archivo = Path.Combine(carpeta, "claves.xml");
+            Criptography.crearXMLclaves(archivo, largo);
+            string cifrado = Criptography.Cifrar(largo, archivo);
+            Assert.Equal(largo, Criptography.Descifrar(cifrado, archivo));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -18,7 +19,7 @@ namespace Ralsara.Criptography
             {
                 RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
                 byte[] mensajeEclarado = Encoding.UTF8.GetBytes(llave);
-                mensajeEclarado = rsa.Encrypt(mensajeEclarado, false);
+                mensajeEclarado = cifrarBloques(rsa, mensajeEclarado);
                 //Aquí generamos las 2 claves, cuando pasamos el parámetro TRUE
                 //genera la clave privada muy importante no perder esta clave
                 string clave = rsa.ToXmlString(true);
@@ -74,14 +75,43 @@ namespace Ralsara.Criptography
         {
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(xmlKeys);
-            return rsa.Encrypt(Encoding.Default.GetBytes(texto), false);
+            return cifrarBloques(rsa, Encoding.Default.GetBytes(texto));
+        }
+
+        // RSA cifra como mucho KeySize/8 - 11 bytes de una vez: el texto mas largo se cifra por bloques
+        private static byte[] cifrarBloques(RSACryptoServiceProvider rsa, byte[] mensaje)
+        {
+            int bloque = rsa.KeySize / 8 - 11;
+            using (MemoryStream cifrado = new MemoryStream())
+            {
+                int i = 0;
+                do
+                {
+                    byte[] parte = rsa.Encrypt(mensaje.Skip(i).Take(bloque).ToArray(), false);
+                    cifrado.Write(parte, 0, parte.Length);
+                    i += bloque;
+                } while (i < mensaje.Length);
+                return cifrado.ToArray();
+            }
         }
 
         private static string descifrar(byte[] datosEnc, string xmlKeys)
         {
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(xmlKeys);
-            byte[] reves = rsa.Decrypt(datosEnc, false);
+            int bloque = rsa.KeySize / 8;
+            byte[] reves;
+            using (MemoryStream descifrado = new MemoryStream())
+            {
+                int i = 0;
+                do
+                {
+                    byte[] parte = rsa.Decrypt(datosEnc.Skip(i).Take(bloque).ToArray(), false);
+                    descifrado.Write(parte, 0, parte.Length);
+                    i += bloque;
+                } while (i < datosEnc.Length);
+                reves = descifrado.ToArray();
+            }
             return Encoding.Default.GetString(reves);
         }
     }
