@@ -18,8 +18,8 @@ namespace Ralsara.Criptography
             try
             {
                 RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-                byte[] mensajeEclarado = Encoding.UTF8.GetBytes(llave);
-                mensajeEclarado = cifrarBloques(rsa, mensajeEclarado);
+                byte[] mensajeCifrado = Encoding.UTF8.GetBytes(llave);
+                mensajeCifrado = cifrarBloques(rsa, mensajeCifrado);
                 //Aquí generamos las 2 claves, cuando pasamos el parámetro TRUE
                 //genera la clave privada muy importante no perder esta clave
                 string clave = rsa.ToXmlString(true);
